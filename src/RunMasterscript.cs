@@ -377,7 +377,7 @@ public class RunMasterscript : MonoBehaviour
 					(Global.Cuts[i].ES.NorthEnd.transform.position.x < Global.BackgroundSprites[S].North_X))
 				{
 						Global.Cuts[i].Delivered = true;
-						Global.Orders[(int)Global.Cuts[i].Destination].RemoveAt(0);
+						Global.Orders[(int)Global.Cuts[i].Destination - 1].RemoveAt(0);
 				}
 			}
 		}

@@ -160,8 +160,7 @@ public class SetupMasterScript : MonoBehaviour
 
         //Base Local Variables
         Global.enumTerminals bStartTerminal;
-        // Orders are read at (int)terminal - 1, but CreateBaseCut writes them at the destination's
-        // own value.
+        // Orders are kept at (int)terminal - 1, as CreateBaseCut writes them.
         int iStartTerminal = 0;
         int nLocosatStartTerminal = 0;
         int W_maxLocos = 0;
@@ -311,7 +310,7 @@ public class SetupMasterScript : MonoBehaviour
         enumTerminal_temp = BaseCuts[iPlayerCut].destination;
         Global.Cuts.Add(new Global.classCut(CutObject, StartLocation, enumTerminal_temp));
         Global.Cuts[0].CS.MyIndex = 0;
-        Global.Cuts[0].CS.ColorCars(Global.TerminalColors[(int)enumTerminal_temp]);
+        Global.Cuts[0].CS.SetColor(Global.TerminalColors[(int)enumTerminal_temp]);
 
         //Create all non-player cuts
         for (int i = 0; i < BaseCuts.Count; i++)
@@ -336,7 +335,7 @@ public class SetupMasterScript : MonoBehaviour
                 // MyIndex.
                 nPrefab = Global.Cuts.Count - 1;
                 Global.Cuts[nPrefab].CS.MyIndex = nPrefab;
-                Global.Cuts[nPrefab].CS.ColorCars(Global.TerminalColors[(int)enumTerminal_temp]);
+                Global.Cuts[nPrefab].CS.SetColor(Global.TerminalColors[(int)enumTerminal_temp]);
                 templist.RemoveAt(bnLocosAtTerminal);
             }
         }
@@ -360,7 +359,7 @@ public class SetupMasterScript : MonoBehaviour
         BaseCuts.Add(new strucCuts(strt, dest));
 
         //Add to number of cuts at Terminal
-        Global.Orders[tVal].Add(false);
+        Global.Orders[tVal - 1].Add(false);
 
         return dest;
     }
