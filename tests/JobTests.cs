@@ -29,7 +29,6 @@ public class JobTests
 		Assert.InRange(Global.nLocos, 3, 5);
 		Assert.Equal(Global.nLocos, Global.Locos.Count(L => L.GO.activeSelf));
 		Assert.Equal(Global.nLocos, Global.Cuts.Count(C => Tile(X(C.ES.NorthEnd)) == 0));
-		Assert.InRange(Global.Cuts.Count(C => Tile(X(C.ES.NorthEnd)) == 8), 0, 2);
 		Assert.Equal(Global.StartCuts, Global.Cuts.Count);
 
 		Global.classCut player = Global.Cuts[0];
@@ -38,18 +37,12 @@ public class JobTests
 		Assert.Same(Global.Locos[0].ES.NorthEnd, scene.RMS.TrainNorthEnd);
 		Assert.Same(player.ES.SouthEnd, scene.RMS.TrainSouthEnd);
 
-		List<Vector3> spotsTaken = new List<Vector3>();
 		foreach (Global.classCut C in Global.Cuts)
 		{
 			Assert.True(Tile(X(C.ES.NorthEnd)) < Global.TerminalSprites[(int)C.Destination]);
 			Assert.Equal(Global.TerminalColors[(int)C.Destination], C.CS.Cars.Last().GetComponent<SpriteRenderer>().color);
 			if (C != player)
-			{
-				Vector3 spot = C.CS.NorthCar.transform.position;
-				Assert.Contains(spot, scene.Tiles[Tile(spot.x)].CutLocations);
-				Assert.DoesNotContain(spot, spotsTaken);
-				spotsTaken.Add(spot);
-			}
+				Assert.Contains(C.CS.NorthCar.transform.position, scene.Tiles[Tile(X(C.CS.NorthCar))].CutLocations);
 		}
 	}
 
@@ -183,12 +176,12 @@ public class JobTests
 	public void Delivery_CountsOnceAndTakesTheOrderOff()
 	{
 		// A destination with two orders or more, so that a second removal would show.
-		Global.classCut cut;
-		do
+		Global.classCut cut = null;
+		for (int game = 0; game < 100 && cut == null; game++)
 		{
 			NewGame();
 			cut = Global.Cuts.Skip(1).FirstOrDefault(C => Global.Orders[(int)C.Destination - 1].Count > 1);
-		} while (cut == null);
+		}
 		List<bool> orders = Global.Orders[(int)cut.Destination - 1];
 		int before = orders.Count;
 		cut.GO.transform.position = new Vector3(Global.BackgroundSprites[cut.iDestSprite].South_X + 100, 0);
@@ -203,6 +196,16 @@ public class JobTests
 		GameScene scene = NewGame();
 		Run(61);
 		Assert.Matches("^01:0[01]$", scene.RMS.GameTimeText.text);
+
+		// Refreshed every half second: it holds between refreshes.
+		float shown = Global.GameTime;
+		for (int f = 0; f < 30 && Global.GameTime == shown; f++)
+			Run(0.02f);
+		float refreshed = Global.GameTime;
+		Run(0.4f);
+		Assert.Equal(refreshed, Global.GameTime);
+		Run(0.2f);
+		Assert.True(Global.GameTime > refreshed);
 	}
 
 	[Fact]
@@ -212,7 +215,7 @@ public class JobTests
 		scene.Throttle.value = 20;
 		Run(600);
 		Assert.False(scene.RMS.EndButton.activeSelf);
-		while (X(scene.RMS.TrainNorthEnd) <= 44160)
+		for (int s = 0; s < 60 && X(scene.RMS.TrainNorthEnd) <= 44160; s++)
 			Run(1);
 		Run(0.02f);
 		Assert.True(scene.RMS.EndButton.activeSelf);

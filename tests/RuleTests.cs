@@ -10,9 +10,12 @@ public class RuleTests
 	public void NewGames_SendCutsLaterOnTheLineWithOneOrderEach()
 	{
 		bool inlandEmpireGotCuts = false;
-		for (int game = 0; game < 40; game++)
+		for (int game = 0; game < 100; game++)
 		{
 			NewGame();
+			// Each cut but the player's on its own spot; Sparks sends two at most.
+			Assert.Equal(Global.Cuts.Count - 1, Global.Cuts.Skip(1).Select(C => C.CS.NorthCar.transform.position).Distinct().Count());
+			Assert.InRange(Global.Cuts.Count(C => Tile(X(C.ES.NorthEnd)) == 8), 0, 2);
 			for (int T = 1; T <= 5; T++)
 				Assert.Equal(Global.Cuts.Count(C => (int)C.Destination == T), Global.Orders[T - 1].Count);
 			Assert.All(Global.Cuts, C => Assert.True(Tile(X(C.ES.SouthEnd)) < C.iDestSprite));
