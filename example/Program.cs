@@ -76,7 +76,7 @@ public static class Program
 		for (int i = 0; i < Global.Cuts.Count; i++)
 		{
 			Global.classCut C = Global.Cuts[i];
-			Console.WriteLine(FormattableString.Invariant($"cut {i} south {C.ES.SouthEnd.transform.position.x:F1} north {C.ES.NorthEnd.transform.position.x:F1} to {C.Destination} colour {C.GO.GetComponent<PackScript>().Cars[0].GetComponent<SpriteRenderer>().color} {(C.Delivered ? "delivered" : "not delivered")}"));
+			Console.WriteLine(FormattableString.Invariant($"cut {i} south {C.ES.SouthEnd.transform.position.x:F1} north {C.ES.NorthEnd.transform.position.x:F1} to {C.Destination} colour {C.CS.Cars[0].GetComponent<SpriteRenderer>().color} {(C.Delivered ? "delivered" : "not delivered")}"));
 		}
 		string orders = "orders left:";
 		for (int i = 0; i < Global.Orders.Count; i++)

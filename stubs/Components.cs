@@ -68,7 +68,7 @@ namespace UnityEngine
 
 	public class SpriteRenderer : Component
 	{
-		public Color color = Color.white;
+		public Color color = new Color(1, 1, 1);
 		public Sprite sprite;
 	}
 

@@ -39,7 +39,6 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color red => new Color(1, 0, 0);
 		public static Color green => new Color(0, 1, 0);
-		public static Color white => new Color(1, 1, 1);
 		public override string ToString() => $"RGBA({r:F2}, {g:F2}, {b:F2}, {a:F2})";
 	}
 
