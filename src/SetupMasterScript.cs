@@ -162,10 +162,10 @@ public class SetupMasterScript : MonoBehaviour
         Global.enumTerminals bStartTerminal;
         // Orders are kept at (int)terminal - 1, as CreateBaseCut writes them.
         int iStartTerminal = 0;
-        int nLocosatStartTerminal = 0;
-        int W_maxLocos = 0;
-        int L_nLocosAtTerminal = 0;
-        int bnLocosAtTerminal = 0;
+        int iMaxDestination = 0;
+        int iDestination = 0;
+        int iStartSprite = 0;
+        int iCutLocation = 0;
         int bnOrdersAtStartTerminal = 0;
         int nCuts = 0;
         //A list is created to know the cut location and cut destination
@@ -187,10 +187,10 @@ public class SetupMasterScript : MonoBehaviour
             // The LA cut with the highest destination value becomes the player's cut. The strict >
             // keeps the first of any ties, and since every destination is above its start, some
             // cut is always picked.
-            W_maxLocos = (int)CreateBaseCut(bStartTerminal);
-            if (W_maxLocos > nLocosatStartTerminal)
+            iDestination = (int)CreateBaseCut(bStartTerminal);
+            if (iDestination > iMaxDestination)
             {
-                nLocosatStartTerminal = W_maxLocos;
+                iMaxDestination = iDestination;
                 iPlayerCut = Loco;
             }
         }
@@ -320,23 +320,23 @@ public class SetupMasterScript : MonoBehaviour
             if (i != iPlayerCut)
             {
                 //Look up the background sprite of the terminal the cut is spawned at
-                L_nLocosAtTerminal = Global.TerminalSprites[(int)BaseCuts[i].start];
-                List<Vector3> templist = Global.BackgroundSprites[L_nLocosAtTerminal].BS.CutLocationsList;
+                iStartSprite = Global.TerminalSprites[(int)BaseCuts[i].start];
+                List<Vector3> templist = Global.BackgroundSprites[iStartSprite].BS.CutLocationsList;
                 // The terminal must still have a free spot. Removing the chosen spot below keeps
                 // two cuts from being placed on the same location of this sprite.
-                bnLocosAtTerminal = Random.Range(0, templist.Count);
+                iCutLocation = Random.Range(0, templist.Count);
 
                 //Instantiate random cut prefab at available spot
                 nPrefab = Random.Range(0, Cut_Prefabs.Count);
-                CutObject = Instantiate(Cut_Prefabs[nPrefab], templist[bnLocosAtTerminal], Quaternion.identity);
+                CutObject = Instantiate(Cut_Prefabs[nPrefab], templist[iCutLocation], Quaternion.identity);
                 enumTerminal_temp = BaseCuts[i].destination;
-                Global.Cuts.Add(new Global.classCut(CutObject, templist[bnLocosAtTerminal], enumTerminal_temp));
+                Global.Cuts.Add(new Global.classCut(CutObject, templist[iCutLocation], enumTerminal_temp));
                 // nPrefab is reused here as the index of the cut just added, which is also its
                 // MyIndex.
                 nPrefab = Global.Cuts.Count - 1;
                 Global.Cuts[nPrefab].CS.MyIndex = nPrefab;
                 Global.Cuts[nPrefab].CS.SetColor(Global.TerminalColors[(int)enumTerminal_temp]);
-                templist.RemoveAt(bnLocosAtTerminal);
+                templist.RemoveAt(iCutLocation);
             }
         }
 
