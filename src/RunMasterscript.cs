@@ -287,9 +287,9 @@ public class RunMasterscript : MonoBehaviour
 			// passed on the way becomes a helper.
 			while (LocoCuts[Index].coupled)
 			{
-				Global.enumCoupleType M = LocoCuts[Index].ctype;
+				Global.enumCoupleType ctype = LocoCuts[Index].ctype;
 				Index = LocoCuts[Index].index;
-				if (M == Global.enumCoupleType.LOCO)
+				if (ctype == Global.enumCoupleType.LOCO)
 				{
 					Global.Locos[Index].LS.LocoState = Global.enumLocoState.HELPER;
 				}
@@ -369,12 +369,12 @@ public class RunMasterscript : MonoBehaviour
 		{
 			if (!Global.Cuts[i].Delivered)
 			{
-				int S = Global.Cuts[i].iDestSprite;		//destination sprite index.
+				int iDestSprite = Global.Cuts[i].iDestSprite;
 				// A cut counts as delivered once both of its ends lie inside the destination
 				// tile's window. The order for that destination is then removed from the front of
 				// its list, once only, guarded by Delivered.
-				if ((Global.Cuts[i].ES.SouthEnd.transform.position.x > Global.BackgroundSprites[S].South_X) &&		//This is where the correct spot to place it
-					(Global.Cuts[i].ES.NorthEnd.transform.position.x < Global.BackgroundSprites[S].North_X))
+				if ((Global.Cuts[i].ES.SouthEnd.transform.position.x > Global.BackgroundSprites[iDestSprite].South_X) &&		//This is where the correct spot to place it
+					(Global.Cuts[i].ES.NorthEnd.transform.position.x < Global.BackgroundSprites[iDestSprite].North_X))
 				{
 						Global.Cuts[i].Delivered = true;
 						Global.Orders[(int)Global.Cuts[i].Destination - 1].RemoveAt(0);
