@@ -34,7 +34,6 @@ public class LocoScript : MonoBehaviour
 		DJ2 = GetComponent<DistanceJoint2D>();
 		RB2_Anchor_X = DJ2.anchor.x;
 
-		SpriteRenderer SR = GetComponent<SpriteRenderer>();
 		DJ2.connectedBody = null;
 		DJ2.enabled = false;
 
@@ -185,8 +184,7 @@ public class LocoScript : MonoBehaviour
 
 		// A random start delay of up to 5 seconds keeps several locos from playing the engine loop
 		// in step.
-		float time = Random.Range(0f, 5f);
-		EngineAS.PlayDelayed(time);
+		EngineAS.PlayDelayed(Random.Range(0f, 5f));
 	}
 
 	private void RunEngine()

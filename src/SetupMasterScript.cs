@@ -61,16 +61,14 @@ public class SetupMasterScript : MonoBehaviour
         Global.BackgroundSprites = SpriteList;
 
         //Create cut list
-        List<Global.classCut> cutlist = new List<Global.classCut>();
-        Global.Cuts = cutlist;
+        Global.Cuts = new List<Global.classCut>();
 
         //Sounds
         Global.CoupleSound = CoupleSound;
         Global.UncoupleSound = UncoupleSound;
 
         //Create Loco List
-        List<Global.classLoco> LocoList = new List<Global.classLoco>();
-        Global.Locos = LocoList;
+        Global.Locos = new List<Global.classLoco>();
         // MyIndex mirrors each loco's position in Global.Locos, so the two must stay in step.
         for (int Loco = 0; Loco < Loco_Prefabs.Count; Loco++)
         {
