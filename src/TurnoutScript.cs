@@ -23,7 +23,7 @@ public class TurnoutScript : MonoBehaviour
 
     public bool MouseButtonDown(Vector3 worldPosition)
     {
-        //Test to see if worldposition is within a certain range syvalue.
+        //Test to see if worldposition is within range of the turnout control.
         if (Vector3.Distance(worldPosition, turnoutControl.transform.position) <= 8)
         {
             //If true the switch distance is correct and should toggle main
