@@ -162,7 +162,7 @@ public static class Global
 	public static int[] TerminalSprites = { 0, 2, 4, 6, 8, 10 };
 
 	// True one time in n.
-	public static bool GetProbibility(int n)
+	public static bool GetProbability(int n)
 	{
 		return Random.Range(0, n) == 0;
 	}

@@ -94,7 +94,7 @@ public class SetupMasterScript : MonoBehaviour
         if (Global.GameEasier == 1)//Easy case
         {
             //Determine Number of locos between 1-2
-            if (Global.GetProbibility(3))
+            if (Global.GetProbability(3))
             {
                 Global.nLocos = 1;
             }
