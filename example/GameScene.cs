@@ -20,7 +20,6 @@ public class GameScene
 	public RunMasterscript RMS;
 	public List<AudioSource> SoundSources = new List<AudioSource>();
 	public List<BackgroundScript> Tiles = new List<BackgroundScript>();
-	public List<TurnoutScript> Turnouts = new List<TurnoutScript>();
 
 	public GameScene(bool testLayout)
 	{
@@ -170,7 +169,6 @@ public class GameScene
 		TS.branchBlockBoxCollider = turnout.AddComponent<BoxCollider2D>();
 		TS.turnoutControl = Child(turnout, "Control", new Vector3(0, 40));
 		TS.turnoutControl.AddComponent<SpriteRenderer>();
-		Turnouts.Add(TS);
 		return TS;
 	}
 }
